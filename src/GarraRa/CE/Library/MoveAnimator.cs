@@ -1,0 +1,42 @@
+using System;
+using System.Windows.Forms;
+using System.Drawing;
+
+namespace GarraRa.CE.Library
+{
+	/// <summary>
+	/// Moves a control so that its centre follows a precalculated path.
+	/// </summary>
+	public class MoveAnimator : MotionTimer
+	{
+		private int[] xPositions;
+		private int[] yPositions;
+
+		public void Move(Control control, int startX, int startY, int endX, int endY, int steps, MotionKind type)
+		{
+			DestinationControl = control;
+			xPositions = MotionTimer.Precalculate(startX, endX, steps, type);
+			yPositions = MotionTimer.Precalculate(startY, endY, steps, type);
+
+			EndValue = 0;
+			StartValue = steps;
+			control.Location =  new Point(startX-(int)control.Width/2, startY-(int)control.Height/2);
+			Start();
+		}
+
+		protected override void TimerEventProcessor(object sender, EventArgs e)
+		{
+			EndValue += 1;
+			if (EndValue > StartValue)
+			{
+				Stop();
+				TriggerEvent();
+			}
+			else
+			{
+				targetControl.Location = new Point(xPositions[EndValue-1]-targetControl.Width/2, yPositions[EndValue-1]-targetControl.Height/2);
+			}
+		}
+	}
+
+}

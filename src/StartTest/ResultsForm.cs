@@ -39,7 +39,7 @@ namespace StartTest
 			//
 			InitializeComponent();
 
-			this.Icon = new System.Drawing.Icon(System.Reflection.Assembly.GetExecutingAssembly().GetManifestResourceStream("melvilor.dtlogo.ico"));
+			this.Icon = new System.Drawing.Icon(System.Reflection.Assembly.GetExecutingAssembly().GetManifestResourceStream("flashdt.dtlogo.ico"));
 			saveButton.Enabled = false;
 
 		}

@@ -47,7 +47,7 @@ namespace CardTestLibrary.Tests
 
         /// <summary>
         /// Runs the action while a timer closes each message box that it shows, and returns their
-        /// messages. A save dialog gets savePath typed in and Save pressed, or Cancel when it is null.
+        /// messages. A save dialog gets savePath typed into its file name and Save pressed, or Cancel when it is null.
         /// </summary>
         public static List<string> Answering(Action action, string savePath = null)
         {
@@ -66,7 +66,7 @@ namespace CardTestLibrary.Tests
                     }
                     else if (save != null && savePath != null)
                     {
-                        All(open).OfType<ComboBox>().First().Text = savePath;
+                        All(open).OfType<ComboBox>().First(c => c.DropDownStyle == ComboBoxStyle.DropDown).Text = savePath;
                         save.PerformClick();
                     }
                     else if (save != null)

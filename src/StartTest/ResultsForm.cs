@@ -62,6 +62,7 @@ namespace StartTest
 		public void PopulateAnswers(ConfigurationUi.ItemGroup[] groups)
 		{
 			answers = groups;
+			saveButton.Enabled = true;
 			AnswersList.Items.Clear();
 			for(int i=0;i<groups.Length;i++)
 				if(groups[i] != null)

@@ -196,11 +196,15 @@ namespace O1110100
 
 			reader.BaseStream.Seek(record.Offset, SeekOrigin.Begin);
 			
-			byte[] data = null;
+			byte[] data = reader.ReadBytes(record.IsCompressed ? record.CompressedSize : record.UncompressedSize);
+
+			//XOR binary data with the encryption string
+			if (header.KeyOffset > 0)
+				data = XorBytes(data, Encoding.ASCII.GetBytes(GetKeySegment((int)header.KeyOffset)));
 
 			if (record.IsCompressed == true)
 			{
-				byte[] compressed = reader.ReadBytes(record.CompressedSize);
+				byte[] compressed = data;
 				byte[] padded = new byte[compressed.Length +2]; //Add 2 extra zero bytes to end of array
 
 				//Add two extra zero bytes on to end of array
@@ -209,8 +213,6 @@ namespace O1110100
 				LzwDecoder.Decompress(padded, data);
 
 			}
-			else
-				data = reader.ReadBytes(record.UncompressedSize);
 			
 			writer.Write(data);
 			output.Close();
@@ -328,7 +330,7 @@ namespace O1110100
 		private static void EnsureWithin(string directory, string path)
 		{
 			string basePath = Path.GetFullPath(directory + "/");
-			string fullPath = Path.GetFullPath(path);
+			string fullPath = Path.GetFullPath(path) + Path.DirectorySeparatorChar;
 			if (!fullPath.StartsWith(basePath, StringComparison.OrdinalIgnoreCase))
 				throw new IOException("Entry path lies outside the output directory: " + path);
 		}

@@ -36,7 +36,7 @@ namespace Cipher
 				long j = 0;
 
 				//encoding schemes between ascii and memory
-				Encoding encoding = Encoding.Default;
+				Encoding encoding = Encoding.GetEncoding("iso-8859-1");
 
 				//binarize in ascii
 				byte[] input = encoding.GetBytes(clearText);

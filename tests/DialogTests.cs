@@ -16,10 +16,8 @@ namespace CardTestLibrary.Tests
         {
             var form = new ConfigurationForm(Ui.Strings, Ui.Culture);
             Ui.Show(form);
-            var texts = Ui.All(form).Select(c => c.Text).ToList();
-            foreach (string key in new[] { "GRPTITLE_TRANS", "GRPTITLE_AUTO", "CFGLABEL_Q2Q", "CFGLABEL_Q2A",
-                "CFGLABEL_QTIME", "CFGLABEL_ATIME", "CFGLABEL_LANG", "BUTTON_DONE", "BUTTON_CANCEL" })
-                Assert.Contains(Ui.Text(key), texts);
+            Ui.AssertShowsStrings(form, "GRPTITLE_TRANS", "GRPTITLE_AUTO", "CFGLABEL_Q2Q", "CFGLABEL_Q2A",
+                "CFGLABEL_QTIME", "CFGLABEL_ATIME", "CFGLABEL_LANG", "BUTTON_DONE", "BUTTON_CANCEL");
             Assert.Equal(new object[] { Ui.Text("LANG_DEFAULT") }, form.LanguageComboBox.Items.Cast<object>());
             Assert.Equal(0, form.LanguageComboBox.SelectedIndex);
             Assert.False(Ui.All(form).OfType<GroupBox>().Single(g => g.Text == Ui.Text("GRPTITLE_AUTO")).Enabled);
@@ -79,10 +77,8 @@ namespace CardTestLibrary.Tests
         {
             var form = new StartTestForm(Ui.Strings, Ui.Culture);
             Ui.Show(form);
-            var texts = Ui.All(form).Select(c => c.Text).ToList();
-            foreach (string key in new[] { "TESTLBL_STUDENT", "TESTLBL_KEY", "TESTLBL_LIMIT", "TESTLBL_TESTNAME",
-                "TESTCBOX_ALLOWCHG", "TESTCBOX_PERCENT", "BUTTON_START", "BUTTON_CANCEL" })
-                Assert.Contains(Ui.Text(key), texts);
+            Ui.AssertShowsStrings(form, "TESTLBL_STUDENT", "TESTLBL_KEY", "TESTLBL_LIMIT", "TESTLBL_TESTNAME",
+                "TESTCBOX_ALLOWCHG", "TESTCBOX_PERCENT", "BUTTON_START", "BUTTON_CANCEL");
 
             form.KeyTextBox.Text = "ab";
             Assert.Equal(new[] { Ui.Text("MSG_NEEDKEY") }, Ui.Answering(() => Ui.Click(form, Ui.Text("BUTTON_START"))));

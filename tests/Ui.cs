@@ -33,6 +33,13 @@ namespace CardTestLibrary.Tests
             }
         }
 
+        public static void AssertShowsStrings(Control form, params string[] keys)
+        {
+            var texts = All(form).Select(c => c.Text).ToList();
+            foreach (string key in keys)
+                Assert.Contains(Text(key), texts);
+        }
+
         public static void Show(Form form)
         {
             form.Show();

@@ -49,28 +49,33 @@ namespace CardTestLibrary.Tests
             Assert.Equal(new Point(100, 65), control.Location);
         }
 
+        /// <summary>Starts the animation and returns the control's bounds when the event is raised.</summary>
+        static Rectangle? BoundsWhenRaised(BoundsAnimator animator, Control control, Action start)
+        {
+            Rectangle? reached = null;
+            animator.Interval = 10;
+            animator.StateChangedEvent += value => { reached = control.Bounds; animator.Stop(); };
+            start();
+            PumpUntil(() => reached != null);
+            return reached;
+        }
+
         [Fact]
         public void BoundsAnimatorReachesTheEndSizeAroundTheCentre()
         {
             var control = new Panel { Bounds = new Rectangle(0, 0, 100, 50) };
-            var animator = new BoundsAnimator { Interval = 10 };
-            Rectangle? reached = null;
-            animator.StateChangedEvent += value => { reached = control.Bounds; animator.Stop(); };
-            animator.AnimateBounds(control, 100, 20, 50, 10, 4, MotionKind.UniformMotion);
-            PumpUntil(() => reached != null);
-            Assert.Equal(new Rectangle(40, 20, 20, 10), reached);
+            var animator = new BoundsAnimator();
+            Assert.Equal(new Rectangle(40, 20, 20, 10), BoundsWhenRaised(animator, control,
+                () => animator.AnimateBounds(control, 100, 20, 50, 10, 4, MotionKind.UniformMotion)));
         }
 
         [Fact]
         public void SlideReachesItsEndSize()
         {
             var control = new Panel { Bounds = new Rectangle(0, 0, 60, 40) };
-            var animator = new SlideAnimator { Interval = 10 };
-            Size? reached = null;
-            animator.StateChangedEvent += value => { reached = control.Size; animator.Stop(); };
-            animator.SlideHorizontally(control, 60, 4, MotionKind.UniformMotion);
-            PumpUntil(() => reached != null);
-            Assert.Equal(new Size(60, 0), reached);
+            var animator = new SlideAnimator();
+            Assert.Equal(new Size(60, 0), BoundsWhenRaised(animator, control,
+                () => animator.SlideHorizontally(control, 60, 4, MotionKind.UniformMotion)).Value.Size);
         }
     }
 }

@@ -27,6 +27,15 @@ namespace CardTestLibrary.Tests
         }
 
         [Fact]
+        public void AnEmptyKeyAfterAnotherIsNoKey()
+        {
+            var cipher = new StringCipher { Key = "secret", InClearText = "plain text" };
+            cipher.Key = "";
+            Assert.True(cipher.Encrypt());
+            Assert.Equal(Encrypted("", "plain text"), cipher.CryptedText);
+        }
+
+        [Fact]
         public void ServerResponseReadsOnlyRespLines()
         {
             var response = new ServerResponse("resp:200:card-set-7:1");

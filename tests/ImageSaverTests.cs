@@ -55,9 +55,9 @@ namespace CardTestLibrary.Tests
         }
 
         [Theory]
-        [InlineData(24, 0)]
-        [InlineData(16, 7)]
-        public void ImageIsSavedBottomUpWithPaddedRows(short bits, int precision)
+        [InlineData(24, 0, 12)]
+        [InlineData(16, 7, 8)]
+        public void ImageIsSavedBottomUpWithPaddedRows(short bits, int precision, int rowBytes)
         {
             var colours = new[,] { { Color.Red, Color.Lime, Color.Blue }, { Color.White, Color.FromArgb(200, 100, 50), Color.Black } };
             string file = Path.Combine(folder, "image.bmp");
@@ -68,6 +68,9 @@ namespace CardTestLibrary.Tests
                         image.SetPixel(x, y, colours[y, x]);
                 Assert.True(ImageSaver.SaveToFile(image, file, bits));
             }
+            byte[] saved = File.ReadAllBytes(file);
+            Assert.Equal(54 + 2 * rowBytes, saved.Length);
+            Assert.Equal(saved.Length, BitConverter.ToInt32(saved, 2));
 
             using (var bmp = new Bitmap(file))
                 for (int y = 0; y < 2; y++)

@@ -117,25 +117,30 @@ namespace CardTestLibrary.Tests
             List<Entry> entries = Entries(keyOffset);
             string package = Path.Combine(folder, "test.pkg");
             WritePackage(package, keyOffset, entries);
-            var reader = new PackageReader(package);
-
-            string all = Path.Combine(folder, "all");
-            var list = new ListBox();
-            reader.ExtractAll(all, list);
-            Assert.Equal(entries.Select(EntryPath), list.Items.Cast<string>());
-            foreach (Entry e in entries)
+            // Held open for reading only, as on read-only media: every reader must only read it.
+            using (new FileStream(package, FileMode.Open, FileAccess.Read, FileShare.Read))
             {
-                Assert.Equal(e.Original, File.ReadAllBytes(all + "/" + EntryPath(e)));
+                var reader = new PackageReader(package);
 
-                string relative = reader.ExtractFile(EntryPath(e), folder + "/relative", true);
-                Assert.Equal(folder + "/relative/" + EntryPath(e), relative.Replace("//", "/"));
-                Assert.Equal(e.Original, File.ReadAllBytes(relative));
-                string flat = reader.ExtractFile(EntryPath(e), folder + "/flat", false);
-                Assert.Equal(folder + "/flat/" + e.Name, flat);
-                Assert.Equal(e.Original, File.ReadAllBytes(flat));
+                string all = Path.Combine(folder, "all");
+                var list = new ListBox();
+                reader.ExtractAll(all, list);
+                Assert.Equal(entries.Select(EntryPath), list.Items.Cast<string>());
+                foreach (Entry e in entries)
+                {
+                    Assert.Equal(e.Original, File.ReadAllBytes(all + "/" + EntryPath(e)));
 
-                using (Stream stream = reader.GetEntryStream(EntryPath(e)))
-                    Assert.Equal(e.Original, new BinaryReader(stream).ReadBytes(e.Original.Length + 1));
+                    string relative = reader.ExtractFile(EntryPath(e), folder + "/relative", true);
+                    Assert.Equal(folder + "/relative/" + EntryPath(e), relative.Replace("//", "/"));
+                    Assert.Equal(e.Original, File.ReadAllBytes(relative));
+                    string flat = reader.ExtractFile(EntryPath(e), folder + "/flat", false);
+                    Assert.Equal(folder + "/flat/" + e.Name, flat);
+                    Assert.Equal(e.Original, File.ReadAllBytes(flat));
+
+                    using (Stream stream = reader.GetEntryStream(EntryPath(e)))
+                        Assert.Equal(e.Original, new BinaryReader(stream).ReadBytes(e.Original.Length + 1));
+                }
+                Assert.Null(reader.GetEntryStream("missing.txt"));
             }
         }
 

@@ -120,12 +120,12 @@ namespace Cipher
 					asciiKey = new String(keyChars);   
 					long keyLength = keyText.Length;
 
-					//Placeholder key matrix 0 to max
+					//Placeholder key matrix 0 to max; all zero, as before any key, for an empty key
 					for(long k = 0; k < StateSize;k++)
-						KeyState[k]=(byte)k;
+						KeyState[k]=(byte)(keyLength > 0 ? k : 0);
 
 					//Key matrix iteration
-					for(long i =0; i<StateSize; i++)
+					for(long i =0; keyLength > 0 && i<StateSize; i++)
 					{
 						j = (j + KeyState[i] + keyChars[i % keyLength]) % StateSize;
 						byte swap = KeyState[i];

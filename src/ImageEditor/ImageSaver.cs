@@ -248,8 +248,8 @@ namespace ImageEditor
                 //
                 uint real_wbytes = (uint)(info.BitsPerPixel >> 3);
                 uint unalign_width = (uint)(info.Width * real_wbytes) % 4;		
-                uint line_width = real_wbytes * ((uint)info.Width
-                        + unalign_width);
+                uint line_width = real_wbytes * (uint)info.Width
+                        + (4 - unalign_width) % 4;
 
                 PixelDataSize = (uint)info.Height * line_width;
                 FileSize = PixelDataOffset + PixelDataSize;

@@ -39,13 +39,18 @@ namespace O1110100
 			reader = new BinaryReader(stream);
 			header  = new FileHeader();
 
-			header.ReadFrom(reader);
-			int count = header.GetRecordCount();
-			records = new ArrayList();
+			try
+			{
+				header.ReadFrom(reader);
+				int count = header.GetRecordCount();
+				records = new ArrayList();
 
-			ReadRecords(reader, records, count);
-
-			reader.Close();
+				ReadRecords(reader, records, count);
+			}
+			finally
+			{
+				reader.Close();
+			}
 		}
 		private string GetKeySegment(int offset)
 		{
@@ -60,6 +65,10 @@ namespace O1110100
 		{
 			byte[] result = new byte[data.Length];
 			int keyIndex    = 0;
+
+			//An empty key segment leaves the data as it is
+			if (key.Length == 0)
+				return data;
 
 			for(int index=0; index < data.Length; index++)
 			{
@@ -77,7 +86,7 @@ namespace O1110100
 		/// Returns a stream holding the data of a stored file
 		/// </summary>
 		/// <param name="entryPath">Path of the stored file</param>
-		/// <returns>Stream over the decrypted and decompressed file data</returns>
+		/// <returns>Stream over the decrypted and decompressed file data, or null when no entry has that path</returns>
 		public Stream GetEntryStream(string entryPath)
 		{
 			//Find the entry
@@ -91,8 +100,10 @@ namespace O1110100
 					break;
 				}
 			}
+			if (record == null)
+				return null;
 
-			FileStream  stream  = new FileStream(fileName, FileMode.Open);
+			FileStream  stream  = new FileStream(fileName, FileMode.Open, FileAccess.Read);
 			BinaryReader reader = new BinaryReader(stream);
 
 			reader.BaseStream.Seek(record.Offset, SeekOrigin.Begin);
@@ -158,17 +169,22 @@ namespace O1110100
 				directoryInfo.Create();
 
 
-			foreach(FileRecord record in records)
+			try
 			{
+				foreach(FileRecord record in records)
+				{
 
-				//Contents list box
-				if(contentsList != null)
-					contentsList.Items.Add(record.GetFullPath());
+					//Contents list box
+					if(contentsList != null)
+						contentsList.Items.Add(record.GetFullPath());
 
-				WriteRecord(reader, directory, record);
+					WriteRecord(reader, directory, record);
+				}
 			}
-
-			reader.Close();
+			finally
+			{
+				reader.Close();
+			}
 		}
 
 		/// <summary>
@@ -194,29 +210,35 @@ namespace O1110100
 			FileStream   output   = new FileStream(directory + "/" + record.GetFullPath() , FileMode.Create);
 			BinaryWriter writer = new BinaryWriter(output);
 
-			reader.BaseStream.Seek(record.Offset, SeekOrigin.Begin);
-			
-			byte[] data = reader.ReadBytes(record.IsCompressed ? record.CompressedSize : record.UncompressedSize);
-
-			//XOR binary data with the encryption string
-			if (header.KeyOffset > 0)
-				data = XorBytes(data, Encoding.ASCII.GetBytes(GetKeySegment((int)header.KeyOffset)));
-
-			if (record.IsCompressed == true)
+			try
 			{
-				byte[] compressed = data;
-				byte[] padded = new byte[compressed.Length +2]; //Add 2 extra zero bytes to end of array
-
-				//Add two extra zero bytes on to end of array
-				compressed.CopyTo(padded, 0);
-				data =new byte[record.UncompressedSize];
-				LzwDecoder.Decompress(padded, data);
-
-			}
+				reader.BaseStream.Seek(record.Offset, SeekOrigin.Begin);
 			
-			writer.Write(data);
-			output.Close();
-			writer.Close();
+				byte[] data = reader.ReadBytes(record.IsCompressed ? record.CompressedSize : record.UncompressedSize);
+
+				//XOR binary data with the encryption string
+				if (header.KeyOffset > 0)
+					data = XorBytes(data, Encoding.ASCII.GetBytes(GetKeySegment((int)header.KeyOffset)));
+
+				if (record.IsCompressed == true)
+				{
+					byte[] compressed = data;
+					byte[] padded = new byte[compressed.Length +2]; //Add 2 extra zero bytes to end of array
+
+					//Add two extra zero bytes on to end of array
+					compressed.CopyTo(padded, 0);
+					data =new byte[record.UncompressedSize];
+					LzwDecoder.Decompress(padded, data);
+
+				}
+			
+				writer.Write(data);
+			}
+			finally
+			{
+				output.Close();
+				writer.Close();
+			}
 		}
 
 		/// <summary>
@@ -275,7 +297,7 @@ namespace O1110100
 					directoryInfo.Create();
 
 				//Open stream for reading
-				FileStream     input    = new FileStream(fileName, FileMode.Open);
+				FileStream     input    = new FileStream(fileName, FileMode.Open, FileAccess.Read);
 				BinaryReader reader = new BinaryReader(input);
 
 				//find the file entry

@@ -256,8 +256,8 @@ namespace ConfigurationUi
 			if (parts[0].Equals("resp"))
 			{
 				StatusCode = int.Parse(parts[1]);
-				Payload = parts[2];
-				Succeeded = (parts[3].Equals("1")) ? true : false;
+				Payload = String.Join(":", parts, 2, parts.Length - 3);
+				Succeeded = (parts[parts.Length - 1].Equals("1")) ? true : false;
 			}
 		}
 	}

@@ -266,7 +266,7 @@ namespace StartTest
 		private void SaveButton_Click(object sender, System.EventArgs e)
 		{
 			// Append to a file
-			System.IO.StreamWriter writer;
+			System.IO.StreamWriter writer = null;
 			bool confirmed=false;
 
 			saveFileDialog.Title = "Append Test Results";
@@ -296,7 +296,7 @@ namespace StartTest
 					if(startForm.StudentTextBox.Text==null || startForm.StudentTextBox.Text.Length==0)
 						writer.Write("unknown,");
 					else
-						writer.Write(startForm.StudentTextBox.Text + ",");
+						writer.Write(CsvText(startForm.StudentTextBox.Text, false) + ",");
 
 					// Date
 					string dateText = System.DateTime.Now.Year + "-";
@@ -309,7 +309,7 @@ namespace StartTest
 					writer.Write(dateText + ",");
 
 					// Test Name
-					writer.Write(((string)startForm.SectionComboBox.SelectedItem)+",");
+					writer.Write(CsvText((string)startForm.SectionComboBox.SelectedItem, false)+",");
 
 					// Score
 					writer.Write(score+",");
@@ -323,7 +323,7 @@ namespace StartTest
 						if(answers[index] != null)
 						{
 							// Question without new line
-							writer.Write("\"" + answers[index].Name + " / ");
+							writer.Write("\"" + CsvText(answers[index].Name, true) + " / ");
 				
 							// Correct answers and given answer are separated by "/"
 							answerText = "";
@@ -334,11 +334,11 @@ namespace StartTest
 							// by cutting three characters.
 							answerText = answerText.Substring(0,answerText.Length-3);
 
-							writer.Write("{" + answerText + "}"+ " / ");
+							writer.Write("{" + CsvText(answerText, true) + "}"+ " / ");
 							
 
 							// Append Incorrect answer, and close quotes
-							writer.Write(answers[index].Location + "\",");
+							writer.Write(CsvText(answers[index].Location, true) + "\",");
 						}
 					}
 					// Now add in a carriage return
@@ -351,9 +351,23 @@ namespace StartTest
 				catch(Exception)
 				{
 					// Any failure while writing ends up here with one generic message, so the
-					// message does not say what went wrong.
+					// message does not say what went wrong. The file is released all the same.
+					if(writer != null)
+						writer.Close();
 					MessageBox.Show("Error saving test information","Test Results",MessageBoxButtons.OK,MessageBoxIcon.Error);
 				}
+		}
+
+		/// <summary>
+		/// Doubles the quotes of a text written into the CSV line; a text holding a comma or a
+		/// quote is quoted too, unless it already stands inside a quoted field.
+		/// </summary>
+		static string CsvText(string text, bool inQuotes)
+		{
+			if(text == null || text.IndexOfAny(new char[] {',', '"'}) < 0)
+				return text;
+			text = text.Replace("\"", "\"\"");
+			return inQuotes ? text : "\"" + text + "\"";
 		}
 
 		private void CloseButton_Click(object sender, System.EventArgs e)

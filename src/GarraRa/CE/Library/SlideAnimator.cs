@@ -11,7 +11,7 @@ namespace GarraRa.CE.Library
 
 		public void SlideHorizontally(Control control, int size, int steps, MotionKind type)
 		{
-			AnimateBounds(control, control.Width, control.Width, control.Height, 0, steps, type);
+			AnimateBounds(control, control.Width, control.Width, size, 0, steps, type);
 		}
 	}
 

@@ -4,7 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Text;
 using System.Windows.Forms;
-using O1110100;
+using Package;
 using Xunit;
 
 namespace CardTestLibrary.Tests

@@ -1,6 +1,6 @@
 using System;
 
-namespace l1000001011.Compression
+namespace Compression
 {
 	/// <summary>
 	/// Decodes LZW data written with 12 bit codes.

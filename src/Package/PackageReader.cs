@@ -4,9 +4,9 @@ using System.Text;
 using System.Windows.Forms;
 using System.Collections;
 using System.Security.Cryptography;
-using l1000001011.Compression;
+using Compression;
 
-namespace O1110100
+namespace Package
 {
 	/// <summary>
 	/// Class for managing a FDT file

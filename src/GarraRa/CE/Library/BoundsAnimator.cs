@@ -18,17 +18,17 @@ namespace GarraRa.CE.Library
 			widths = MotionTimer.Precalculate(startWidth, endWidth, steps, type);
 			heights = MotionTimer.Precalculate(startHeight, endHeight, steps, type);
 
-			EndValue = 0;
-			StartValue = steps;
+			CurrentStep = 0;
+			StepCount = steps;
 			Start();
 		}
 
 		protected override void TimerEventProcessor(object sender, EventArgs e)
 		{
-			EndValue += direction;
-			if(EndValue > StartValue || EndValue <= 0)
+			CurrentStep += direction;
+			if(CurrentStep > StepCount || CurrentStep <= 0)
 			{
-				direction = (EndValue > StartValue) ? -1 : 1;
+				direction = (CurrentStep > StepCount) ? -1 : 1;
 				if(direction == -1)
 				{
 					TriggerEvent();
@@ -36,8 +36,8 @@ namespace GarraRa.CE.Library
 			}
 			else
 			{
-				int width = widths[EndValue-1];
-				int height = heights[EndValue-1];
+				int width = widths[CurrentStep-1];
+				int height = heights[CurrentStep-1];
 				int centerX = (targetControl.Left+targetControl.Right)/2;
 				int centerY = (targetControl.Top+targetControl.Bottom)/2;
 				targetControl.Bounds = new Rectangle(centerX-width/2, centerY-height/2, width, height);

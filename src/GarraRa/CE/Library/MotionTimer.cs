@@ -3,8 +3,8 @@ namespace GarraRa.CE.Library
     public abstract class MotionTimer
     {
         protected System.Windows.Forms.Control targetControl;
-        protected int StartValue;
-        protected int EndValue;
+        protected int StepCount;
+        protected int CurrentStep;
 
         /// <summary>
         /// Timer is System.Windows.Forms.Timer, so ticks run on the UI thread and subclasses may

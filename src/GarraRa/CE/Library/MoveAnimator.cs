@@ -18,23 +18,23 @@ namespace GarraRa.CE.Library
 			xPositions = MotionTimer.Precalculate(startX, endX, steps, type);
 			yPositions = MotionTimer.Precalculate(startY, endY, steps, type);
 
-			EndValue = 0;
-			StartValue = steps;
+			CurrentStep = 0;
+			StepCount = steps;
 			control.Location =  new Point(startX-(int)control.Width/2, startY-(int)control.Height/2);
 			Start();
 		}
 
 		protected override void TimerEventProcessor(object sender, EventArgs e)
 		{
-			EndValue += 1;
-			if (EndValue > StartValue)
+			CurrentStep += 1;
+			if (CurrentStep > StepCount)
 			{
 				Stop();
 				TriggerEvent();
 			}
 			else
 			{
-				targetControl.Location = new Point(xPositions[EndValue-1]-targetControl.Width/2, yPositions[EndValue-1]-targetControl.Height/2);
+				targetControl.Location = new Point(xPositions[CurrentStep-1]-targetControl.Width/2, yPositions[CurrentStep-1]-targetControl.Height/2);
 			}
 		}
 	}

@@ -33,16 +33,16 @@ namespace ImageEditor
         /// A surface obtained here must be handed back through ReleaseDC, not DeleteDC.
         /// </summary>
         [DllImport("user32.dll", EntryPoint = "GetDC")]
-        public static extern IntPtr GetDC(IntPtr Handle);
+        public static extern IntPtr GetDC(IntPtr hWnd);
 
         [DllImport("user32.dll", EntryPoint = "ReleaseDC")]
-        public static extern int ReleaseDC(IntPtr Handle, IntPtr hWnd);
+        public static extern int ReleaseDC(IntPtr hWnd, IntPtr hdc);
 
         [DllImport("gdi32.dll", EntryPoint = "CreateCompatibleDC")]
-        public static extern IntPtr CreateCompatibleDC(IntPtr hWnd);
+        public static extern IntPtr CreateCompatibleDC(IntPtr hdc);
 
         [DllImport("gdi32.dll", EntryPoint = "DeleteDC")]
-        public static extern bool DeleteDC(IntPtr hWnd);
+        public static extern bool DeleteDC(IntPtr hdc);
 
         [DllImport("gdi32.dll", EntryPoint = "DeleteObject")]
         public static extern bool DeleteObject(IntPtr hGdiObj);
@@ -52,7 +52,7 @@ namespace ImageEditor
         /// or bitmap is deleted.
         /// </summary>
         [DllImport("gdi32.dll", EntryPoint = "SelectObject")]
-        public static extern IntPtr SelectObject(IntPtr hWnd, IntPtr hGdiObj);
+        public static extern IntPtr SelectObject(IntPtr hdc, IntPtr hGdiObj);
         
         [DllImport("gdi32.dll", EntryPoint = "BitBlt")]
         public static extern bool BitBlt(IntPtr hdcDest, int xDest, int yDest, int width, int height, IntPtr hdcSource, int xSource, int ySource, uint rasterOperation);

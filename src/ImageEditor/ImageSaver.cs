@@ -259,13 +259,13 @@ namespace ImageEditor
             /// The field order and widths must match the on-disk file header exactly, 14 bytes in
             /// all.
             /// </summary>
-            public void Store(BinaryWriter mem_stm)
+            public void Store(BinaryWriter ostm)
             {
-                mem_stm.Write(FileType);
-                mem_stm.Write(FileSize);
-                mem_stm.Write(Reserved1);
-                mem_stm.Write(Reserved2);
-                mem_stm.Write(PixelDataOffset);
+                ostm.Write(FileType);
+                ostm.Write(FileSize);
+                ostm.Write(Reserved1);
+                ostm.Write(Reserved2);
+                ostm.Write(PixelDataOffset);
             }
         }
 
@@ -309,33 +309,33 @@ namespace ImageEditor
             }
 
             /// <summary>
-            /// When is_565 is true and the bitmap is 16-bit, it writes compression 3 and three
+            /// When with_masks is true and the bitmap is 16-bit, it writes compression 3 and three
             /// 5-5-5 masks. Those 12 extra bytes are not counted in HeaderLength.
             /// </summary>
-            public void Store(BinaryWriter mem_stm, bool is_565)
+            public void Store(BinaryWriter ostm, bool with_masks)
             {
-                mem_stm.Write(HeaderSize);
-                mem_stm.Write(Width);
-                mem_stm.Write(Height);
-                mem_stm.Write(Planes);
-                mem_stm.Write(BitsPerPixel);
+                ostm.Write(HeaderSize);
+                ostm.Write(Width);
+                ostm.Write(Height);
+                ostm.Write(Planes);
+                ostm.Write(BitsPerPixel);
 
-                if(is_565 && BitsPerPixel == 16)
-                    mem_stm.Write((uint)3);
+                if(with_masks && BitsPerPixel == 16)
+                    ostm.Write((uint)3);
                 else
-                    mem_stm.Write(Compression);
+                    ostm.Write(Compression);
 
-                mem_stm.Write(ImageSize);
-                mem_stm.Write(XPixelsPerMeter);
-                mem_stm.Write(YPixelsPerMeter);
-                mem_stm.Write(ColorsUsed);
-                mem_stm.Write(ColorsImportant);
+                ostm.Write(ImageSize);
+                ostm.Write(XPixelsPerMeter);
+                ostm.Write(YPixelsPerMeter);
+                ostm.Write(ColorsUsed);
+                ostm.Write(ColorsImportant);
 
-                if(is_565 && BitsPerPixel == 16)
+                if(with_masks && BitsPerPixel == 16)
                 {
-                    mem_stm.Write(0x7C00u);
-                    mem_stm.Write(0x3E0u);
-                    mem_stm.Write(0x1Fu);
+                    ostm.Write(0x7C00u);
+                    ostm.Write(0x3E0u);
+                    ostm.Write(0x1Fu);
                 }
             }
         }

@@ -62,7 +62,7 @@ namespace ConfigurationUi
 
 		private void InitializeComponent()
 		{
-			System.Resources.ResourceManager b = new System.Resources.ResourceManager(typeof(TitleInfoForm));
+			System.Resources.ResourceManager resources = new System.Resources.ResourceManager(typeof(TitleInfoForm));
 			this.nameLabel = new Label();
 			this.revisionLabel = new Label();
 			this.languageLabel = new Label();
@@ -388,7 +388,7 @@ namespace ConfigurationUi
 			base.Controls.Add(this.publisherGroupBox);
 			base.Controls.Add(this.closeButton);
 			base.FormBorderStyle = FormBorderStyle.Fixed3D;
-			base.Icon = (System.Drawing.Icon)b.GetObject("$this.Icon");
+			base.Icon = (System.Drawing.Icon)resources.GetObject("$this.Icon");
 			base.MaximizeBox = false;
 			base.Name = "TitleInfoForm";
 			base.StartPosition = FormStartPosition.CenterScreen;

@@ -7,7 +7,7 @@ using System.IO;
 namespace StartTest
 {
 	/// <summary>
-	/// Summary description for TestResult.
+	/// Summary description for ResultsForm.
 	/// </summary>
 	public class ResultsForm : System.Windows.Forms.Form
 	{

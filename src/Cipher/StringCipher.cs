@@ -46,7 +46,7 @@ namespace Cipher
 				byte[] state = new byte[StateSize];
 
 
-				(KeyState).CopyTo(state,0);
+				KeyState.CopyTo(state,0);
 
 				for (long index = 0; index < input.Length; index++)
 				{

@@ -251,7 +251,7 @@ namespace ConfigurationUi
 		public ServerResponse(string response)
 		{
 			char[] separators = {':'};
-			string[] parts = (string[])response.Split(separators);
+			string[] parts = response.Split(separators);
 
 			if (parts[0].Equals("resp"))
 			{

@@ -53,9 +53,9 @@ namespace ConfigurationUi
 		protected override void Dispose(bool disposing)
 		{
 			// components stays null unless designer components are added, hence the check.
-			if (disposing && (object) components != null)
+			if (disposing && components != null)
 			{
-				((IDisposable) components).Dispose();
+				components.Dispose();
 			}
 			base.Dispose(disposing);
 		}

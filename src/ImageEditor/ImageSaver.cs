@@ -298,7 +298,7 @@ namespace ImageEditor
                 Planes = 1;
                 BitsPerPixel = bPerPixel;
 
-                Compression = 0;		// By default, no compression
+                Compression = Windows.BitmapNoCompression;		// By default, no compression
                 ImageSize = 0;
 
                 XPixelsPerMeter = 0;
@@ -321,7 +321,7 @@ namespace ImageEditor
                 ostm.Write(BitsPerPixel);
 
                 if(with_masks && BitsPerPixel == 16)
-                    ostm.Write((uint)3);
+                    ostm.Write((uint)Windows.BitmapBitFieldsCompression);
                 else
                     ostm.Write(Compression);
 

@@ -72,8 +72,7 @@ namespace Package
 
 			for(int index=0; index < data.Length; index++)
 			{
-				int value = data[index] ^ key[keyIndex++];
-				result[index]     = (byte)value;
+				result[index]     = (byte)(data[index] ^ key[keyIndex++]);
 
 				//XOR with multiple encryption string
 				if (keyIndex>=key.Length)
@@ -114,8 +113,7 @@ namespace Package
 			//XOR binary data with the encryption string
 			if (header.KeyOffset > 0)
 			{
-				Encoding       encoding = Encoding.ASCII;
-				byte[] key   = encoding.GetBytes(GetKeySegment((int)header.KeyOffset));
+				byte[] key   = Encoding.ASCII.GetBytes(GetKeySegment(header.KeyOffset));
 				data        = XorBytes(data,key);
 			}
 
@@ -123,17 +121,15 @@ namespace Package
 			//Decompress binary data (if necessary)
 			if (record.IsCompressed==true)
 			{
-				byte[] compressed = data;
-				byte[] padded = new byte[compressed.Length + 2]; //Add 2 extra zero bytes to end of array
+				byte[] padded = new byte[data.Length + 2]; //Add 2 extra zero bytes to end of array
 
-				compressed.CopyTo(padded, 0);
+				data.CopyTo(padded, 0);
 				data =new byte[record.UncompressedSize];
 				LzwDecoder.Decompress(padded, data);
 			}
 			//-----------------------------------------
 
-			Stream result = new MemoryStream(data);
-			return result;
+			return new MemoryStream(data);
 		}
 		/// <summary>
 		/// Returns an arraylist of FileRecord holding fdt file formation
@@ -218,15 +214,14 @@ namespace Package
 
 				//XOR binary data with the encryption string
 				if (header.KeyOffset > 0)
-					data = XorBytes(data, Encoding.ASCII.GetBytes(GetKeySegment((int)header.KeyOffset)));
+					data = XorBytes(data, Encoding.ASCII.GetBytes(GetKeySegment(header.KeyOffset)));
 
 				if (record.IsCompressed == true)
 				{
-					byte[] compressed = data;
-					byte[] padded = new byte[compressed.Length +2]; //Add 2 extra zero bytes to end of array
+					byte[] padded = new byte[data.Length +2]; //Add 2 extra zero bytes to end of array
 
 					//Add two extra zero bytes on to end of array
-					compressed.CopyTo(padded, 0);
+					data.CopyTo(padded, 0);
 					data =new byte[record.UncompressedSize];
 					LzwDecoder.Decompress(padded, data);
 
@@ -309,8 +304,7 @@ namespace Package
 				//XOR binary data with the encryption string
 				if (header.KeyOffset > 0)
 				{
-					Encoding       encoding = Encoding.ASCII;
-					byte[] key   = encoding.GetBytes(GetKeySegment((int)header.KeyOffset));
+					byte[] key   = Encoding.ASCII.GetBytes(GetKeySegment(header.KeyOffset));
 					data        = XorBytes(data,key);
 				}
 
@@ -319,10 +313,9 @@ namespace Package
 				//Decompress binary data (if necessary)
 				if (record.IsCompressed==true)
 				{
-					byte[] compressed = data;
-					byte[] padded = new byte[compressed.Length + 2]; //Add 2 extra zero bytes to end of array
+					byte[] padded = new byte[data.Length + 2]; //Add 2 extra zero bytes to end of array
 
-					compressed.CopyTo(padded, 0);
+					data.CopyTo(padded, 0);
 					data =new byte[record.UncompressedSize];
 					LzwDecoder.Decompress(padded, data);
 				}
@@ -422,7 +415,6 @@ namespace Package
 		}
 		public long WriteTo(BinaryWriter writer)
 		{
-			long position = 0;
 			writer.Write(Name);
 			writer.Write(Folder);
 			writer.Write(Offset);
@@ -432,8 +424,7 @@ namespace Package
 			writer.Write(CompressedSize);
 			writer.Flush();
 
-			position = writer.Seek(0, System.IO.SeekOrigin.Current);
-			return position;
+			return writer.Seek(0, System.IO.SeekOrigin.Current);
 		}
 	}
 
@@ -482,7 +473,6 @@ namespace Package
 
 		public long WriteTo(BinaryWriter writer)
 		{
-			long position = 0;
 			writer.BaseStream.Seek(0,System.IO.SeekOrigin.Begin);
 			writer.Write(Title);
 			writer.Write(Nonce);
@@ -494,8 +484,7 @@ namespace Package
 			writer.Write(CreatedDate);
 			writer.Write(RecordCount);
 			writer.Flush();
-			position = writer.Seek(0, System.IO.SeekOrigin.Current);
-			return position;
+			return writer.Seek(0, System.IO.SeekOrigin.Current);
 		}
 
 		public int GetRecordCount() { return RecordCount; }

@@ -20,7 +20,7 @@ namespace GarraRa.CE.Library
 
 			CurrentStep = 0;
 			StepCount = steps;
-			control.Location =  new Point(startX-(int)control.Width/2, startY-(int)control.Height/2);
+			control.Location =  new Point(startX-control.Width/2, startY-control.Height/2);
 			Start();
 		}
 

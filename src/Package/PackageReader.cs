@@ -336,12 +336,6 @@ namespace Package
 			return outputPath;
 		}
 
-		/// <summary>
-		/// Reads the file records that follow the header
-		/// </summary>
-		/// <param name="reader"></param>
-		/// <param name="list"></param>
-		/// <param name="count"></param>
 		private static void EnsureWithin(string directory, string path)
 		{
 			string basePath = Path.GetFullPath(directory + "/");
@@ -350,6 +344,12 @@ namespace Package
 				throw new IOException("Entry path lies outside the output directory: " + path);
 		}
 
+		/// <summary>
+		/// Reads the file records that follow the header
+		/// </summary>
+		/// <param name="reader"></param>
+		/// <param name="list"></param>
+		/// <param name="count"></param>
 		private void ReadRecords(BinaryReader reader, ArrayList list, int count)
 		{
 			//Fdt file header should already be read at this point
